@@ -25,6 +25,8 @@ public class FilterTests
             Assert.Equal(0.7071, cutoff[o], 3);
             Assert.True(last[o] < last[o - 1] / 10);
         }
+        var odd = new LowpassButterworthFilter(0.025, 3);
+        Assert.InRange(Enumerable.Range(0, 4000).Max(j => odd.Process(Math.Sin(Math.PI * j / 20))), 0.70, 0.71);
     }
 
     [Fact]
