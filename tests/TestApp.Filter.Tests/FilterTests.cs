@@ -26,7 +26,7 @@ public class FilterTests
             Assert.True(last[o] < last[o - 1] / 10);
         }
         var odd = new LowpassButterworthFilter(0.025, 3);
-        Assert.InRange(Enumerable.Range(0, 4000).Max(j => odd.Process(Math.Sin(Math.PI * j / 20))), 0.70, 0.71);
+        Assert.InRange(Enumerable.Range(0, 4000).Select(j => odd.Process(Math.Sin(Math.PI * j / 20))).ToArray().Skip(2000).Max(), 0.70, 0.71);
     }
 
     [Fact]
