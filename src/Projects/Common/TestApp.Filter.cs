@@ -35,7 +35,7 @@ namespace TestApp
                 filter6.Reset();
                 filter8.Reset();
 
-                double f = Fc * Math.Pow(W, W * (2.0 * i - N) / W / N);
+                double f = Fc * Math.Pow(W, (2.0 * i - N) / N);
                 double ang = 2.0 * Math.PI / Sr * f;
                 for (int j = 0; j < 2000000; ++j)
                 {
